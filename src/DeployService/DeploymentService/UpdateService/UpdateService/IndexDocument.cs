@@ -16,7 +16,7 @@ namespace RALTAVIO.Deployment.UpdateService
 
         public IndexDocument()
         {
-              file = string.Format("{0}\\Release.xml", EnvironmentData.ClientSettings.ClientPath);
+              file = Path.Combine(EnvironmentData.ClientSettings.ClientPath, "Release.xml");
              if(!File.Exists(file))
              {
                  CreateEmptyDocument();
