@@ -33,7 +33,7 @@ namespace RALTAVIO.Deployment.UpdateService
         }
 
         /// <summary>
-        /// 设置目录访问权限: Everyone完全控制,子目录及文件继承
+        /// 设置目录访问权限: 当前用户完全控制,子目录及文件继承
         /// </summary>
         public static void SetDirAccessRule(string path)
         {
@@ -41,7 +41,7 @@ namespace RALTAVIO.Deployment.UpdateService
             {
                 DirectoryInfo directory = new DirectoryInfo(path);
                 DirectorySecurity security = directory.GetAccessControl();
-                security.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+                security.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
                     FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                     PropagationFlags.None, AccessControlType.Allow));
                 directory.SetAccessControl(security);
