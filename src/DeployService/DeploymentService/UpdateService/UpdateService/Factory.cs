@@ -28,10 +28,10 @@ namespace RALTAVIO.Deployment.UpdateService
 
            NameValueCollection section = ConfigurationManager.GetSection("UpdateServiceGroup/Updater") as NameValueCollection;
            if (section == null) return null;
-           string assembly = ToPath(section["Assembly"]);
+           string assemblyPath = ToPath(section["Assembly"]);
 
-           Assembly ass = Assembly.LoadFrom(assembly);
-           Type type = ass.GetType(section["Type"]);
+           Assembly assembly = Assembly.LoadFrom(assemblyPath);
+           Type type = assembly.GetType(section["Type"]);
            object objectIUpdater = Activator.CreateInstance(type);
            return objectIUpdater as IUpdater;
        }
@@ -45,11 +45,11 @@ namespace RALTAVIO.Deployment.UpdateService
 
             NameValueCollection section = ConfigurationManager.GetSection("UpdateServiceGroup/" + downloaderName) as NameValueCollection;
             if (section == null) return null;
-            string assembly = ToPath(section["Assembly"]);
-            Assembly ass = Assembly.LoadFrom(assembly);
-            Type type = ass.GetType(section["Type"]);
-            object objectIUpdater = Activator.CreateInstance(type);
-            return objectIUpdater as IDownloader;
+            string assemblyPath = ToPath(section["Assembly"]);
+            Assembly assembly = Assembly.LoadFrom(assemblyPath);
+            Type type = assembly.GetType(section["Type"]);
+            object objectIDownloader = Activator.CreateInstance(type);
+            return objectIDownloader as IDownloader;
         }
 
 
@@ -63,11 +63,11 @@ namespace RALTAVIO.Deployment.UpdateService
 
             NameValueCollection section = ConfigurationManager.GetSection("UpdateServiceGroup/" + processorName) as NameValueCollection;
             if (section == null) return null;
-            string assembly = ToPath(section["Assembly"]);
-            Assembly ass = Assembly.LoadFrom(assembly);
-            Type type = ass.GetType(section["Type"]);
-            object objectIUpdater = Activator.CreateInstance(type);
-            return objectIUpdater as IActivationProcessor;
+            string assemblyPath = ToPath(section["Assembly"]);
+            Assembly assembly = Assembly.LoadFrom(assemblyPath);
+            Type type = assembly.GetType(section["Type"]);
+            object objectIActivationProcessor = Activator.CreateInstance(type);
+            return objectIActivationProcessor as IActivationProcessor;
         }
 
     }
