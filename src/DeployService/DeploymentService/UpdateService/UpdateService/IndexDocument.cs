@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System;
-using System.Xml.Xsl;
 
 namespace RALTAVIO.Deployment.UpdateService
 {
@@ -34,19 +33,19 @@ namespace RALTAVIO.Deployment.UpdateService
             document = new XmlDocument();
             XmlDeclaration xd = document.CreateXmlDeclaration("1.0", "utf-8", "yes");
             document.AppendChild(xd);
-            System.Xml.XmlNode xmlRelease = document.CreateNode(System.Xml.XmlNodeType.Element, "Release", "");
+            XmlNode xmlRelease = document.CreateNode(XmlNodeType.Element, "Release", "");
             document.AppendChild(xmlRelease);
-            System.Xml.XmlNode xmlCurrentVersion = document.CreateNode(System.Xml.XmlNodeType.Element, "CurrentVersion", "");
+            XmlNode xmlCurrentVersion = document.CreateNode(XmlNodeType.Element, "CurrentVersion", "");
             xmlRelease.AppendChild(xmlCurrentVersion);
-            System.Xml.XmlNode xmlGeneral = document.CreateNode(System.Xml.XmlNodeType.Element, "General", "");
+            XmlNode xmlGeneral = document.CreateNode(XmlNodeType.Element, "General", "");
             xmlCurrentVersion.AppendChild(xmlGeneral);
-            XmlAttribute xaBuild = document.CreateAttribute("version");
-            (xaBuild).Value = "";
-            xmlGeneral.Attributes.Append(xaBuild);
+            XmlAttribute xaVersion = document.CreateAttribute("version");
+            xaVersion.Value = "";
+            xmlGeneral.Attributes.Append(xaVersion);
             XmlAttribute xaHashCode = document.CreateAttribute("hash");
-            (xaHashCode).Value = "";
+            xaHashCode.Value = "";
             xmlGeneral.Attributes.Append(xaHashCode);
-            System.Xml.XmlNode xmlBranchList = document.CreateNode(System.Xml.XmlNodeType.Element, "BranchList", "");
+            XmlNode xmlBranchList = document.CreateNode(XmlNodeType.Element, "BranchList", "");
             xmlCurrentVersion.AppendChild(xmlBranchList);
 
         }
@@ -84,29 +83,29 @@ namespace RALTAVIO.Deployment.UpdateService
 
              var xmlBranchNodes = xmlBranchList.SelectNodes("Branch");
 
-             var xmlSortedBranchNodes = from XmlNode pNode in xmlBranchNodes
+             var xmlMatchedBranchNodes = from XmlNode pNode in xmlBranchNodes
                                         where (pNode.Attributes["id"].Value == branchId)
                           select pNode;
 
              XmlNode xmlBranch = null;
-             if (xmlSortedBranchNodes.Count() == 0)
+             if (xmlMatchedBranchNodes.Count() == 0)
             {
-                xmlBranch = document.CreateNode(System.Xml.XmlNodeType.Element, "Branch", "");
+                xmlBranch = document.CreateNode(XmlNodeType.Element, "Branch", "");
                  xmlBranchList.AppendChild(xmlBranch);
                   XmlAttribute xaBranchId = document.CreateAttribute("id");
             xmlBranch.Attributes.Append(xaBranchId);
-            (xaBranchId).Value = branchId;
-            XmlAttribute xaBuild = document.CreateAttribute("version");
-            xmlBranch.Attributes.Append(xaBuild);
-            (xaBuild).Value = version;
+            xaBranchId.Value = branchId;
+            XmlAttribute xaVersion = document.CreateAttribute("version");
+            xmlBranch.Attributes.Append(xaVersion);
+            xaVersion.Value = version;
 
             XmlAttribute xaHashCode = document.CreateAttribute("hash");
             xmlBranch.Attributes.Append(xaHashCode);
-            (xaHashCode).Value = hash;
+            xaHashCode.Value = hash;
             }
             else
              {
-                 xmlBranch = xmlSortedBranchNodes.First();
+                 xmlBranch = xmlMatchedBranchNodes.First();
                  xmlBranch.Attributes["version"].Value = version;
                  xmlBranch.Attributes["hash"].Value = hash;
              }
